@@ -7,7 +7,7 @@ public class SelfRotate : MonoBehaviour {
     /// Static, so every instance shares it. A vehicle enabled after another is disabled starts at
     /// that vehicle's angle.
     /// </summary>
-    private static Quaternion rotation;
+    private static Quaternion rotation = Quaternion.identity;
 
     void Start()
     {
