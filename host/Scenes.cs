@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 public static class Scenes
 {
-    public static readonly string[] Tracks = { "Track1", "Track2", "Track3" };
+    private static readonly string[] Tracks = { "Track1", "Track2", "Track3" };
 
     public static void Register()
     {

@@ -34,7 +34,7 @@ public class RaceTests
     {
         Game.Tap("MainMenu.OpenPanel SelectTrackPanel");
         Game.Tap("SelectTrackPanel.GoToRace");
-        Game.Tap("RankManager.totalRacers");
+        UnityEngine.Engine.Frame(Game.FrameTime);
     }
 
     [Fact]
