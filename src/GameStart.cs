@@ -11,6 +11,7 @@ using UnityEngine.SceneManagement;
 public class GameStart : MonoBehaviour
 {
     private bool vehiclesLoaded = false;
+    private ShowCaseVehicles showCase;
 
     void Start()
     {
@@ -42,15 +43,18 @@ public class GameStart : MonoBehaviour
         SceneManager.LoadScene("MainMenu");
     }
 
+    /// <summary>
+    /// Looks for a showcase only while the one filled last is gone with its scene.
+    /// </summary>
     void Update()
     {
-        if (!vehiclesLoaded)
+        if (!vehiclesLoaded || showCase)
         {
             return;
         }
 
-        ShowCaseVehicles showCase = FindObjectOfType<ShowCaseVehicles>();
-        if (showCase && !showCase.initiated)
+        showCase = FindObjectOfType<ShowCaseVehicles>();
+        if (showCase)
         {
             showCase.Init();
             showCase.ShowSelectedVehicle(Singleton<GameLogicManager>.Instance.SelectedVehicleIndex);
