@@ -70,9 +70,7 @@ public static class Program
 
         string[] target = words[0].Split('.', 2);
         string[] args = words.Skip(1).ToArray();
-        GameObject gameObject = Engine.Objects.Where(o => o.name == target[0]).OrderBy(o => !o.activeInHierarchy).FirstOrDefault()
-            ?? throw new ArgumentException("No object " + target[0]);
-        foreach (Component component in gameObject.GetComponents<Component>())
+        foreach (Component component in Find(target[0]).GetComponents<Component>())
         {
             Type type = component.GetType();
             foreach (MethodInfo method in type.GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(m => m.Name == target[1]))
@@ -100,6 +98,11 @@ public static class Program
         }
         throw new ArgumentException("No member " + target[1] + " on " + target[0]);
     }
+
+    /// <summary>The object so named, an active one first.</summary>
+    public static GameObject Find(string name) =>
+        Engine.Objects.Where(o => o.name == name).OrderBy(o => !o.activeInHierarchy).FirstOrDefault()
+        ?? throw new ArgumentException("No object " + name);
 
     private static object Convert(string text, Type type) =>
         type == typeof(Type) ? Engine.FindType(text)

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -62,7 +61,7 @@ static class Game
 
     public static string Scene => SceneManager.GetActiveScene().name;
 
-    public static GameObject Find(string name) => Engine.Objects.Where(o => o.name == name).OrderBy(o => !o.activeInHierarchy).First();
+    public static GameObject Find(string name) => Program.Find(name);
 
     public static bool Shown(string name) => Find(name).activeInHierarchy;
 
