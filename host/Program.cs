@@ -109,12 +109,16 @@ public static class Program
         : type.IsEnum ? Enum.Parse(type, text)
         : System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
 
-    /// <summary>Each active Text with its text and colour, Image colours, Button interactability.</summary>
+    /// <summary>
+    /// Each open Panel by name, each active Text with its text and colour, Image colours, Button
+    /// interactability, InputField text.
+    /// </summary>
     private static void PrintScreen()
     {
         Console.WriteLine("== " + SceneManager.GetActiveScene().name);
         foreach (GameObject gameObject in Engine.Objects.Where(o => o.activeInHierarchy))
         {
+            if (gameObject.GetComponent<Panel>()) Console.WriteLine($"{gameObject.name}: panel");
             foreach (Graphic graphic in gameObject.GetComponents<Graphic>())
             {
                 Console.WriteLine($"{gameObject.name}: {(graphic is Text text ? "\"" + text.text + "\"" : "image")} {graphic.color}");
@@ -122,6 +126,10 @@ public static class Program
             foreach (Button button in gameObject.GetComponents<Button>())
             {
                 Console.WriteLine($"{gameObject.name}: button {(button.interactable ? "enabled" : "disabled")}");
+            }
+            foreach (InputField field in gameObject.GetComponents<InputField>())
+            {
+                Console.WriteLine($"{gameObject.name}: field \"{field.text}\"");
             }
         }
     }

@@ -104,15 +104,7 @@ public static class Scenes
         select.rightButton = Add<Button>("RightButton", select).gameObject;
         select.lockPanel = Add<Image>("LockPanel", select).gameObject;
 
-        SettingsPanel settings = Hidden<SettingsPanel>(canvas);
-        settings.musicButton = Add<Image>("MusicButton", settings).gameObject.AddComponent<Button>();
-        settings.fXButton = Add<Image>("FXButton", settings).gameObject.AddComponent<Button>();
-        settings.touchButton = Add<Image>("TouchButton", settings).gameObject.AddComponent<Button>();
-        settings.tiltButton = Add<Image>("TiltButton", settings).gameObject.AddComponent<Button>();
-        settings.connectButton = Add<Button>("ConnectButton", settings);
-        settings.connectButtonText = Add<Text>("ConnectButtonText", settings.connectButton);
-        settings.changeNamePanel = Add<Image>("ChangeNamePanel", settings).gameObject;
-        settings.playerName = Add<InputField>("PlayerName", settings.changeNamePanel.transform);
+        Settings(canvas);
 
         Hidden<LoadingPanel>(canvas);
 
@@ -123,6 +115,20 @@ public static class Scenes
         showCase.peana = Add<MeshRenderer>("Stand", prefabs.transform).gameObject;
 
         Add<FramerateCounter>();
+    }
+
+    /// <summary>The settings panel, hidden; the main menu and each track scene hold one.</summary>
+    private static void Settings(Component canvas)
+    {
+        SettingsPanel settings = Hidden<SettingsPanel>(canvas);
+        settings.musicButton = Add<Image>("MusicButton", settings).gameObject.AddComponent<Button>();
+        settings.fXButton = Add<Image>("FXButton", settings).gameObject.AddComponent<Button>();
+        settings.touchButton = Add<Image>("TouchButton", settings).gameObject.AddComponent<Button>();
+        settings.tiltButton = Add<Image>("TiltButton", settings).gameObject.AddComponent<Button>();
+        settings.connectButton = Add<Button>("ConnectButton", settings);
+        settings.connectButtonText = Add<Text>("ConnectButtonText", settings.connectButton);
+        settings.changeNamePanel = Add<Image>("ChangeNamePanel", settings).gameObject;
+        settings.playerName = Add<InputField>("PlayerName", settings.changeNamePanel.transform);
     }
 
     /// <summary>The "Player" racer and three others, the race kit, and the race panels.</summary>
@@ -162,6 +168,7 @@ public static class Scenes
         reward.rewardText = Add<Text>("RewardText", reward);
         reward.nextRaceButton = Add<Button>("NextRaceButton", reward).gameObject;
         Hidden<WithOutEnergyPanel>(canvas);
+        Settings(canvas);
 
         DefaultRaceUI raceUI = Add<DefaultRaceUI>();
         raceUI.startingGrid = grid.gameObject;

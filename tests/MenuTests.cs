@@ -53,6 +53,18 @@ public class MenuTests
         Assert.Equal("Ana", Game.Find("PlayerName").GetComponent<UnityEngine.UI.InputField>().text);
         Assert.Equal("Connected", Game.Text("ConnectButtonText"));
         Assert.False(Game.Find("ConnectButton").GetComponent<UnityEngine.UI.Button>().interactable);
+
+        Game.Tap("SettingsPanel.ClosePanel");
+        Game.Tap("MainMenu.OpenPanel SelectTrackPanel");
+        Game.Tap("SelectTrackPanel.GoToRace");
+        Engine.Frame(Game.FrameTime);
+        Game.Tap("StartingGridPanel.OpenPanel SettingsPanel False");
+        Assert.True(Game.Shown("MusicButton"));
+        Assert.False(Game.Shown("PlayerName"));
+        Assert.False(Game.Shown("ConnectButton"));
+        Game.Tap("SettingsPanel.ChangeMusicStatus");
+        Game.Tap("SettingsPanel.ClosePanel");
+        Assert.True(Game.Saved.audioMusic);
     }
 
     [Fact]
