@@ -151,6 +151,6 @@ public class BundleDownloader : Singleton<BundleDownloader>
             yield return new WaitForSeconds(0.5f);
         }
 
-        loadingText.text = string.Format(loadingTextAux, 100, string.Empty);
+        loadingText.text = string.Format(loadingTextAux, "100%", string.Empty);
     }
 }

@@ -122,7 +122,7 @@ public class DynamicAssetManager : Singleton<DynamicAssetManager>
         // The file name is the MD5 of the uri, so the same uri always maps to the same file.
         string bundleFilePath = Path.Combine(CacheFolder, bundleUri.MD5AsString());
         
-        WWW www = new WWW(bundleUri);
+        using WWW www = new WWW(bundleUri);
         
         // Polls once per second in scaled time.
         while (!www.isDone)
@@ -172,7 +172,7 @@ public class DynamicAssetManager : Singleton<DynamicAssetManager>
 
             string bundleFilePath = Path.Combine(CacheFolder, bundleUri.MD5AsString());
 
-            WWW www = new WWW(bundleUri);
+            using WWW www = new WWW(bundleUri);
             while (!www.isDone)
             {
                 // Realtime wait, so polling continues while Time.timeScale is zero.

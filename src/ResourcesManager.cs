@@ -138,7 +138,7 @@ public class ResourcesManager : Singleton<ResourcesManager>
                 Energy += quant;
                 break;
             case ResourcesType.XPPoints:
-                upgradePoints += quant;
+                XPPoints += quant;
                 break;
         }
     }

@@ -65,6 +65,11 @@ public class SettingsPanel : Panel
     /// </summary>
     public void OnDisable()
     {
+        if (playerName)
+        {
+            playerName.onEndEdit.RemoveAllListeners();
+        }
+
         Singleton<PlayerDataLogic>.Instance.Save();
     }
 

@@ -122,6 +122,7 @@ public class VehiclesManager: Singleton<VehiclesManager>
         if (VehiclesManager.Instance != null && VehiclesManager.Instance != this)
         {
             Destroy(gameObject);
+            return;
         }
 
         // The asset manager raises these events for all of its requests. The handlers ignore ids

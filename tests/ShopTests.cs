@@ -25,6 +25,13 @@ public class ShopTests
         Assert.False(resources.SpendGenericResources(ResourcesType.XPPoints, 1001));
         Assert.True(resources.SpendGenericResources(ResourcesType.Coins, 999));
         Assert.Equal("1 $", Game.Text("Coins"));
+
+        int shownXP = 0;
+        ResourcesManager.PropertyChangeAction showXP = value => shownXP = value;
+        ResourcesManager.OnUpgradePointsChange += showXP;
+        resources.AddGenericResources(ResourcesType.XPPoints, 5);
+        ResourcesManager.OnUpgradePointsChange -= showXP;
+        Assert.Equal(1005, shownXP);
     }
 
     [Fact]

@@ -14,7 +14,7 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
     /// <summary>Downloads a file:// or http(s):// URI in the background.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
         private static readonly HttpClient client = new HttpClient();
         private volatile bool done;
@@ -39,6 +39,9 @@ namespace UnityEngine
                 done = true;
             });
         }
+
+        /// <summary>Releases the downloaded bytes.</summary>
+        public void Dispose() => bytes = null;
     }
 
     public class AsyncOperation

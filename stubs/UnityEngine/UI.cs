@@ -31,6 +31,7 @@ namespace UnityEngine.UI
             private event Action<string> listeners = delegate { };
 
             public void AddListener(Action<string> call) => listeners += call;
+            public void RemoveAllListeners() => listeners = delegate { };
             public void Invoke(string value) => listeners(value);
         }
 
