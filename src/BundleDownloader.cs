@@ -121,7 +121,7 @@ public class BundleDownloader : Singleton<BundleDownloader>
             itemCounter++;
             // For example, with 3 of 4 vehicles done this is 0.75. On an empty list the loop never
             // runs and success fires at once.
-            percentage = (float)itemCounter / (float)totalItems;
+            percentage = (float)itemCounter / totalItems;
         }
 
         OnLoadSuccess();

@@ -33,7 +33,7 @@ public class ShowCaseVehicles : MonoBehaviour {
                     meshRenderer.gameObject.layer = LayerMask.NameToLayer("Bike");
                 }
 
-                go.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
+                go.transform.localPosition = Vector3.zero;
                 Instantiate(peana, go.transform);
             }
             else

@@ -187,7 +187,6 @@ public class VehiclesManager: Singleton<VehiclesManager>
     /// </para>
     ///</remarks>
     public void RetrieveFullVehicle(Vehicle vehicle) {
-        VehicleDefinition def = vehicle.staticData.VehicleDefinition;
         string downloadLocation = vehicle.staticData.definitionPath.androidResourcePath;
         
         // Loads asynchronously. The definition is stored later by OnDynamicAssetLoadSuccess.
