@@ -106,14 +106,14 @@ public class DynamicAssetManager : Singleton<DynamicAssetManager>
         }
     }
 
-    int test;
+    int cachingRequestCount;
     private System.Collections.IEnumerator StartCachingBundle(
         string bundleUri,
         int id
     )
     {
-        Debug.Log("Test" + test);
-        test++;
+        Debug.Log("Test" + cachingRequestCount);
+        cachingRequestCount++;
         if (!Directory.Exists(CacheFolder)) // Chequear si el directorio de caché existe.
         {
             Directory.CreateDirectory(CacheFolder); // Crear el directorio de caché.

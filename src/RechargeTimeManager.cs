@@ -24,7 +24,7 @@ public class RechargeTimeManager : Singleton<RechargeTimeManager>
 
     public delegate void RechargeEnergy(int energyAmount);
 
-    public static event RechargeEnergy OnRechargeAdventure;
+    public static event RechargeEnergy OnRechargeEnergy;
 
 
     private bool waitToUpdateOnce;
@@ -104,9 +104,9 @@ public class RechargeTimeManager : Singleton<RechargeTimeManager>
                 Singleton<ResourcesManager>.Instance.Energy += energyFillAmount;
 
                 //notify subscribers to the delegate
-                if (OnRechargeAdventure != null && energyBefore != Singleton<ResourcesManager>.Instance.Energy)
+                if (OnRechargeEnergy != null && energyBefore != Singleton<ResourcesManager>.Instance.Energy)
                 {
-                    OnRechargeAdventure(energyFillAmount);
+                    OnRechargeEnergy(energyFillAmount);
                     Singleton<PlayerDataLogic>.Instance.Save();
                 }
 
